@@ -378,14 +378,14 @@ namespace garlevan.ErrRep
 			// character adds more than one. It must be set before GetRequestStream is called.
 			req.ContentLength = postData.Length;
 			
-			Stream streamOut = req.GetRequestStream();
-			streamOut.Write( postData, 0, postData.Length );
-			streamOut.Close();
-
 			try
 			{
-                // Only failures while waiting for the response are caught here and shown as a
-                // message. The response content is ignored.
+				Stream streamOut = req.GetRequestStream();
+				streamOut.Write( postData, 0, postData.Length );
+				streamOut.Close();
+
+                // Failures while connecting, sending or waiting for the response are caught here
+                // and shown as a message. The response content is ignored.
                 req.GetResponse();
 			}
 			catch

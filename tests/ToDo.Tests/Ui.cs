@@ -1,0 +1,94 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace ToDo.Tests
+{
+    /// <summary>Helpers for driving forms from a test: timers that act inside modal loops, and a loopback listener.</summary>
+    public static class Ui
+    {
+        /// <summary>Runs parStep on each tick of a Windows Forms timer until it returns true; the timer lives on the calling thread.</summary>
+        public static System.Windows.Forms.Timer Every(Func<bool> parStep)
+        {
+            var t = new System.Windows.Forms.Timer { Interval = 100 };
+            t.Tick += (s, e) => { if (parStep()) t.Stop(); };
+            t.Start();
+            return t;
+        }
+
+        public static Form OpenForm(string parName)
+        {
+            return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Name == parName || f.GetType().Name == parName);
+        }
+
+        public static T Find<T>(Control parRoot, string parName) where T : Control
+        {
+            return (T)parRoot.Controls.Find(parName, true)[0];
+        }
+
+        /// <summary>Clicks the named button of parForm, if the form is open; says whether it did.</summary>
+        public static bool Click(Form parForm, string parButton)
+        {
+            if (parForm == null) return false;
+            Find<Button>(parForm, parButton).PerformClick();
+            return true;
+        }
+
+        /// <summary>Pumps messages until parDone holds or the time runs out.</summary>
+        public static bool PumpUntil(Func<bool> parDone, int parMs = 5000)
+        {
+            DateTime end = DateTime.Now.AddMilliseconds(parMs);
+            while (!parDone() && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
+            return parDone();
+        }
+
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+    }
+
+    /// <summary>A loopback HTTP listener that records every request body it gets.</summary>
+    public sealed class Listener : IDisposable
+    {
+        public readonly string Address;
+        public readonly List<string> Bodies = new List<string>();
+        private readonly HttpListener pListener = new HttpListener();
+
+        public Listener()
+        {
+            int port = Ui.FreePort();
+            Address = "http://127.0.0.1:" + port + "/errep";
+            pListener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            pListener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var ctx = pListener.GetContext();
+                        using (var sr = new System.IO.StreamReader(ctx.Request.InputStream))
+                            lock (Bodies) Bodies.Add(sr.ReadToEnd());
+                        ctx.Response.StatusCode = 200;
+                        ctx.Response.Close();
+                    }
+                }
+                catch { }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose() { pListener.Close(); }
+    }
+}
