@@ -22,6 +22,11 @@ namespace ToDo {
     }
 
     /// <summary>
+    /// Handler of the toolbar's ButtonDown and ButtonHover events
+    /// </summary>
+    public delegate void ButtonDownEventHandler(object sender, ButtonEventArgs e);
+
+    /// <summary>
     /// Event args for the button event
     /// </summary>
     public class ButtonEventArgs : EventArgs

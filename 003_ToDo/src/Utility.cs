@@ -52,11 +52,11 @@ namespace ToDo {
         }
 
         /// <summary>
-        /// Keeps the text after the last backslash; with no backslash LastIndexOf gives -1, so the
-        /// whole string comes back.
+        /// Keeps the text after the last backslash or slash; with neither LastIndexOfAny gives -1,
+        /// so the whole string comes back.
         /// </summary>
         public static string StripPath(string parPath) {
-            return parPath.Substring(parPath.LastIndexOf("\\") + 1);
+            return parPath.Substring(parPath.LastIndexOfAny(new char[] { '\\', '/' }) + 1);
         }
 
         [STAThread]

@@ -243,6 +243,9 @@ namespace ToDo
             this.pComunicator.GettingItem += new ToDo.Plugin.TagEventHandler(this.pComunicator_GettingItem);
             this.pComunicator.AddingItem += new ToDo.Plugin.TagEventHandler(this.pComunicator_AddingItem);
             this.pComunicator.RemovingItem += new ToDo.Plugin.TagEventHandler(this.pComunicator_RemovingItem);
+            this.pComunicator.NewCommand += new System.EventHandler(this.MnuNewClick);
+            this.pComunicator.SaveCommand += new System.EventHandler(this.MnuSaveClick);
+            this.pComunicator.LoadCommand += new ToDo.Plugin.TagEventHandler(this.pComunicator_LoadCommand);
             this.pComunicator.ToDoForm = this;
             this.pPluginControls = new ArrayList();
             this.pPlugins = new ArrayList();
@@ -263,7 +266,7 @@ namespace ToDo
             string tmpStr = Application.LocalUserAppDataPath;
             if (tmpStr.EndsWith(@"\"))
                 tmpStr = tmpStr.Substring(0, tmpStr.Length - 1);
-            tmpStr = tmpStr.Substring(0, tmpStr.LastIndexOf('\\'));
+            tmpStr = tmpStr.Substring(0, tmpStr.LastIndexOf(Path.DirectorySeparatorChar));
 
             ArrayList al = new ArrayList();
             al.Add(tmpStr + @"\0.9.2.0\config.xml");
@@ -289,6 +292,75 @@ namespace ToDo
                 }
             }
         }
+        /// <summary>
+        /// Config row 0 of "data", added when missing
+        /// </summary>
+        protected DataRow pCfgRow()
+        {
+            DataTable tbl = this.pDsCfg.Tables["data"];
+            if (tbl.Rows.Count == 0)
+                tbl.Rows.Add(tbl.NewRow());
+            return tbl.Rows[0];
+        }
+
+        /// <summary>
+        /// A bool setting of row, or parDefault while it was never saved
+        /// </summary>
+        protected static bool pCfgBool(DataRow parRow, string parColumn, bool parDefault)
+        {
+            return (parRow[parColumn] == DBNull.Value) ? parDefault : (bool)parRow[parColumn];
+        }
+
+        /// <summary>
+        /// Reads the user's settings from config.xml and applies them; reopens the last list
+        /// </summary>
+        protected void pInitUser()
+        {
+            if (!File.Exists(this.pCfgFile))
+                this.pCopyPrevCfg();
+            if (File.Exists(this.pCfgFile))
+                this.pDsCfg.ReadXml(this.pCfgFile);
+
+            DataRow row = this.pCfgRow();
+
+            if (row["x"] != DBNull.Value && row["y"] != DBNull.Value && row["w"] != DBNull.Value && row["h"] != DBNull.Value)
+                this.Bounds = new Rectangle((int)row["x"], (int)row["y"], (int)row["w"], (int)row["h"]);
+            if (pCfgBool(row, "Maximized", false))
+                this.WindowState = FormWindowState.Maximized;
+
+            this.TopMost = pCfgBool(row, "OnTop", this.TopMost);
+            this.mnuOnTop.Checked = this.TopMost;
+            this.mnuSwiPri.Checked = pCfgBool(row, "ShowPriority", this.mnuSwiPri.Checked);
+            Utility.SwiPri = this.mnuSwiPri.Checked;
+            this.mnuSwiToolBar.Checked = pCfgBool(row, "ShowToolBar", this.mnuSwiToolBar.Checked);
+            this.mnuSwiSearchBar.Checked = pCfgBool(row, "ShowSearchBar", this.mnuSwiSearchBar.Checked);
+            this.SwiAuto.Checked = pCfgBool(row, "Autosave", this.SwiAuto.Checked);
+            this.mnuSwiStuffAtStartup.Checked = pCfgBool(row, "StuffAtStart", this.mnuSwiStuffAtStartup.Checked);
+            this.mnuSwiWarnDelete.Checked = pCfgBool(row, "WarnBeforeDeleting", this.mnuSwiWarnDelete.Checked);
+            this.pDetailsWndSize = new Size(Utility.OtI(row["DtlsSizeX"]), Utility.OtI(row["DtlsSizeY"]));
+
+            if (row["FontName"] != DBNull.Value)
+            {
+                this.fontdiag.Font = new Font(row["FontName"].ToString(), Utility.OtF(row["FontSize"]), (FontStyle)Utility.OtI(row["FontStyle"]));
+                this.treeToDo.Font = this.fontdiag.Font;
+                this.lstSearch.Font = this.fontdiag.Font;
+            }
+            if (this.GetNotifyIcon() < this.ilIcons.Images.Count)
+                this.SetNotifyIcon(this.GetNotifyIcon());
+
+            this.pUpdateClientArea();
+            this.pLoadPlugins();
+
+            string lastFile = row["LastFile"].ToString();
+            if ((lastFile != "") && File.Exists(lastFile))
+                this.pLoadFile(lastFile);
+
+            this.pRegisterHK();
+            this.pRefreshTitle();
+            if (this.mnuSwiStuffAtStartup.Checked)
+                this.MnuViewImminentClick(this, EventArgs.Empty);
+        }
+
         /// <summary>
         /// IContainer Dispose
         /// </summary>
@@ -512,7 +584,11 @@ namespace ToDo
         }
         protected void pUnregisterHK()
         {
-            UnregisterHotKey(this.Handle, this.GetType().GetHashCode());
+            try
+            {
+                UnregisterHotKey(this.Handle, this.GetType().GetHashCode());
+            }
+            catch { }
         }
 
         #region TreeView methods
@@ -2473,6 +2549,8 @@ namespace ToDo
                 this.pInitUser();
                 TreeToDoAfterSelect(null, null);
             }
+            else
+                this.pCfgRow();
             this.Visible = !this.Hidden;
         }
 
@@ -2609,6 +2687,15 @@ namespace ToDo
         private void pComunicator_LoadDT(object sender, EventArgs e)
         {
             this.pLoadBuffer((DataTable)sender);
+        }
+
+        private void pComunicator_LoadCommand(object sender, ToDo.Plugin.TagEventArgs e)
+        {
+            // No file name: the user picks one, as with File > Open.
+            if (e.Tag == null)
+                this.pLoadFile();
+            else
+                this.pLoadFile((string)e.Tag);
         }
 
         private void pComunicator_GettingParent(object sender, ToDo.Plugin.TagEventArgs e)

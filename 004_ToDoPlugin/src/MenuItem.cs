@@ -13,7 +13,7 @@ namespace ToDo.Plugin
         /// Undefined is the value a MenuItem holds when built with the default constructor, so a
         /// host reading Where should expect it alongside the real positions.
         /// </summary>
-        Undefined, MenuFileImport, MenuFileExport, MenuEdit, MenuView, MenuContext
+        Undefined, ImportMenu, ExportMenu, EditMenu, ViewMenu, ContextMenu
     }
     #endregion
 

@@ -41,12 +41,72 @@ namespace ToDo.Tests
             return true;
         }
 
+        /// <summary>Answers the next message box with the button parButton.</summary>
+        public static void Answer(string parButton)
+        {
+            Every(() =>
+            {
+                Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox"));
+                if (box == null) return false;
+                box.Controls.Cast<Control>().OfType<Button>().First(b => b.Text.Replace("&", "") == parButton).PerformClick();
+                return true;
+            });
+        }
+
         /// <summary>Pumps messages until parDone holds or the time runs out.</summary>
         public static bool PumpUntil(Func<bool> parDone, int parMs = 5000)
         {
             DateTime end = DateTime.Now.AddMilliseconds(parMs);
             while (!parDone() && DateTime.Now < end) { Application.DoEvents(); Thread.Sleep(20); }
             return parDone();
+        }
+
+        private const System.Reflection.BindingFlags All = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic
+            | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
+
+        /// <summary>Reads a field of parObj (or of type parObj, when it is a Type), public or not.</summary>
+        public static T Get<T>(object parObj, string parName)
+        {
+            Type t = parObj as Type ?? parObj.GetType();
+            for (; t != null; t = t.BaseType)
+            {
+                var f = t.GetField(parName, All);
+                if (f != null) return (T)f.GetValue(parObj is Type ? null : parObj);
+            }
+            throw new MissingFieldException(parName);
+        }
+
+        public static void Set(object parObj, string parName, object parValue)
+        {
+            for (Type t = parObj.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(parName, All);
+                if (f != null) { f.SetValue(parObj, parValue); return; }
+            }
+            throw new MissingFieldException(parName);
+        }
+
+        /// <summary>Calls a method of parObj (or a static one of type parObj), public or not, chosen by name and argument count.</summary>
+        public static object Call(object parObj, string parName, params object[] parArgs)
+        {
+            Type t = parObj as Type ?? parObj.GetType();
+            var m = t.GetMethods(All).First(x => x.Name == parName && x.GetParameters().Length == parArgs.Length
+                && x.GetParameters().Select((p, i) => parArgs[i] == null || p.ParameterType.IsInstanceOfType(parArgs[i])).All(ok => ok));
+            try { return m.Invoke(parObj is Type ? null : parObj, parArgs); }
+            catch (System.Reflection.TargetInvocationException e) { throw e.InnerException; }
+        }
+
+        /// <summary>Clicks a menu item of parObj held in the field parName.</summary>
+        public static void Menu(object parObj, string parName)
+        {
+            Get<MenuItem>(parObj, parName).PerformClick();
+        }
+
+        public static string TempDir()
+        {
+            string d = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "todotest-" + Guid.NewGuid().ToString("N"));
+            System.IO.Directory.CreateDirectory(d);
+            return d;
         }
 
         public static int FreePort()
