@@ -208,6 +208,37 @@ namespace ToDo
 			this.Invalidate();
 		}
 
+		/// <summary>
+		/// Lays the buttons out left to right from Padding, each ImageList.ImageSize wide and
+		/// Spacing apart, sets each Area and draws it: a separator as a thin vertical line, a
+		/// button as its image Img, or Img + ImageOffset while hovered or pressed.
+		/// </summary>
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint (e);
+			if (pImageList == null) return;
+
+			Size sz = pImageList.ImageSize;
+			int x = pPadding;
+			foreach(ToolBarButton b in Buttons)
+			{
+				if (b.SwiSep)
+				{
+					b.Area = Rectangle.Empty;
+					e.Graphics.DrawLine(SystemPens.ControlDark, x, pPadding, x, pPadding + sz.Height);
+					x += 1 + pSpacing;
+				}
+				else
+				{
+					b.Area = new Rectangle(x, pPadding, sz.Width, sz.Height);
+					int img = (b.Hover || b.Pressed) ? b.Img + pImageOffset : b.Img;
+					if (img < pImageList.Images.Count)
+						pImageList.Draw(e.Graphics, x, pPadding, img);
+					x += sz.Width + pSpacing;
+				}
+			}
+		}
+
 		private void InitializeComponent()
 		{
 			this.Cursor = System.Windows.Forms.Cursors.Default;

@@ -705,7 +705,7 @@ namespace ToDo
                 }
                 else
                     ok = true;
-                if (ok) this.treeToDo.Nodes.Remove(this.treeToDo.SelectedNode);
+                if (ok) this.treeToDo.SelectedNode.Remove();
             }
         }
 
@@ -785,7 +785,7 @@ namespace ToDo
 
                     // A node can belong to only one collection, so it is detached before being
                     // reinserted.
-                    this.treeToDo.Nodes.Remove(node);
+                    node.Remove();
                     parNodes.Insert(ind, node);
                     this.treeToDo.SelectedNode = node;
                     node.EnsureVisible();
@@ -813,7 +813,7 @@ namespace ToDo
                     // node goes to 3.
                     int ind = node.NextNode.Index;
 
-                    this.treeToDo.Nodes.Remove(node);
+                    node.Remove();
                     parNodes.Insert(ind, node);
                     this.treeToDo.SelectedNode = node;
                     node.EnsureVisible();
@@ -835,7 +835,7 @@ namespace ToDo
                                         
                     parNodes = node.PrevNode.Nodes;
 
-                    this.treeToDo.Nodes.Remove(node);
+                    node.Remove();
                     parNodes.Add(node);
                     node.EnsureVisible();
                     this.treeToDo.SelectedNode = node;
@@ -863,7 +863,7 @@ namespace ToDo
                     // is the slot just after it.
                     int ind = node.Parent.Index;
 
-                    this.treeToDo.Nodes.Remove(node);
+                    node.Remove();
                     parNodes.Insert(ind + 1, node);
                     node.EnsureVisible();
                     this.treeToDo.SelectedNode = node;
@@ -900,7 +900,7 @@ namespace ToDo
                     parNodes = this.treeToDo.Nodes;
 
 
-                this.treeToDo.Nodes.Remove(parNodeToMove);
+                parNodeToMove.Remove();
                 // The index is read after removal. For a node moved down within the same
                 // collection, the target's index has already dropped by one. A shift of 0 places
                 // the node before the target and 1 places it after.

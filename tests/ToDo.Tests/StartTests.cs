@@ -114,6 +114,28 @@ namespace ToDo.Tests
         }
 
         [Fact]
+        public void FirstStartCopiesTheConfigOfAnEarlierVersion()
+        {
+            // Earlier versions kept config.xml in sibling folders of this version's own.
+            string prev = Path.Combine(Path.GetDirectoryName(Application.LocalUserAppDataPath), "0.9.1.0");
+            Directory.CreateDirectory(prev);
+            File.WriteAllText(Path.Combine(prev, "config.xml"), "<Config><data><OnTop>true</OnTop></data></Config>");
+            try
+            {
+                string dir = Ui.TempDir();
+                var frm = NewMain(dir);
+                frm.Show();
+                Assert.True(frm.TopMost);
+                Assert.True(File.Exists(Path.Combine(dir, "config.xml")));
+                frm.Dispose();
+            }
+            finally
+            {
+                Directory.Delete(prev, true);
+            }
+        }
+
+        [Fact]
         public void SafeStartSkipsTheSettingsButSaveOpenAndTrayIconWork()
         {
             string dir = Ui.TempDir(), list = Path.Combine(dir, "list.xml");

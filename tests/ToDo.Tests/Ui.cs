@@ -53,6 +53,42 @@ namespace ToDo.Tests
             });
         }
 
+        /// <summary>Answers the next file dialog with parPath.</summary>
+        public static void FileDialog(string parPath)
+        {
+            Every(() =>
+            {
+                Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
+                if (dlg == null) return false;
+                var all = All(dlg).ToList();
+                all.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = parPath;
+                all.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+                return true;
+            });
+        }
+
+        /// <summary>Runs parAct on the form named parName once it is open, then closes that form.</summary>
+        public static void WhenOpen(string parName, Action<Form> parAct)
+        {
+            Every(() =>
+            {
+                Form f = OpenForm(parName);
+                if (f == null || !f.Visible) return false;
+                parAct(f);
+                if (!f.IsDisposed) f.Close();
+                return true;
+            });
+        }
+
+        public static IEnumerable<Control> All(Control parRoot)
+        {
+            foreach (Control c in parRoot.Controls)
+            {
+                yield return c;
+                foreach (Control k in All(c)) yield return k;
+            }
+        }
+
         /// <summary>Pumps messages until parDone holds or the time runs out.</summary>
         public static bool PumpUntil(Func<bool> parDone, int parMs = 5000)
         {
@@ -61,7 +97,7 @@ namespace ToDo.Tests
             return parDone();
         }
 
-        private const System.Reflection.BindingFlags All = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic
+        private const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic
             | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Static;
 
         /// <summary>Reads a field of parObj (or of type parObj, when it is a Type), public or not.</summary>
@@ -70,7 +106,7 @@ namespace ToDo.Tests
             Type t = parObj as Type ?? parObj.GetType();
             for (; t != null; t = t.BaseType)
             {
-                var f = t.GetField(parName, All);
+                var f = t.GetField(parName, Any);
                 if (f != null) return (T)f.GetValue(parObj is Type ? null : parObj);
             }
             throw new MissingFieldException(parName);
@@ -80,7 +116,7 @@ namespace ToDo.Tests
         {
             for (Type t = parObj.GetType(); t != null; t = t.BaseType)
             {
-                var f = t.GetField(parName, All);
+                var f = t.GetField(parName, Any);
                 if (f != null) { f.SetValue(parObj, parValue); return; }
             }
             throw new MissingFieldException(parName);
@@ -90,7 +126,7 @@ namespace ToDo.Tests
         public static object Call(object parObj, string parName, params object[] parArgs)
         {
             Type t = parObj as Type ?? parObj.GetType();
-            var m = t.GetMethods(All).First(x => x.Name == parName && x.GetParameters().Length == parArgs.Length
+            var m = t.GetMethods(Any).First(x => x.Name == parName && x.GetParameters().Length == parArgs.Length
                 && x.GetParameters().Select((p, i) => parArgs[i] == null || p.ParameterType.IsInstanceOfType(parArgs[i])).All(ok => ok));
             try { return m.Invoke(parObj is Type ? null : parObj, parArgs); }
             catch (System.Reflection.TargetInvocationException e) { throw e.InnerException; }
