@@ -2240,6 +2240,8 @@ namespace ToDo
             this.pSaveFile(false, false);
             if (this.PrintDiag.ShowDialog() == DialogResult.OK)
             {
+                // Mono's print preview leaves its own controller on the document; print to the printer again.
+                pPrintDoc.PrintController = new PrintControllerWithStatusDialog(new StandardPrintController());
                 pPrintDoc.Print();
             }
         }

@@ -359,6 +359,8 @@ namespace ToDo {
 
         private void frmProperties_Load(object sender, System.EventArgs e)
         {
+            // Again after Mono's auto scaling, which runs before Load and would grow the kept size.
+            this.Size = this.frmParent.DetailsWndSize;
         }
 
         private void button1_Click(object sender, EventArgs e)

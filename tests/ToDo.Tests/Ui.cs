@@ -30,7 +30,7 @@ namespace ToDo.Tests
 
         public static T Find<T>(Control parRoot, string parName) where T : Control
         {
-            return (T)parRoot.Controls.Find(parName, true)[0];
+            return All(parRoot).OfType<T>().First(c => c.Name == parName);
         }
 
         /// <summary>Clicks the named button of parForm, if the form is open; says whether it did.</summary>
