@@ -359,8 +359,10 @@ namespace ToDo {
 
         private void frmProperties_Load(object sender, System.EventArgs e)
         {
-            // Again after Mono's auto scaling, which runs before Load and would grow the kept size.
-            this.Size = this.frmParent.DetailsWndSize;
+            // Again after Mono's auto scaling, which runs before Load and would grow the kept size;
+            // Mono does not hold a size to MinimumSize itself (a size never kept is 0 x 0).
+            Size lSize = this.frmParent.DetailsWndSize;
+            this.Size = new Size(Math.Max(lSize.Width, this.MinimumSize.Width), Math.Max(lSize.Height, this.MinimumSize.Height));
         }
 
         private void button1_Click(object sender, EventArgs e)

@@ -21,6 +21,7 @@ namespace ToDo.Tests
             Ui.Menu(frm, "mnuProp");
             Form dtl = Ui.OpenForm("frmProperties");
             Assert.Equal("Details - A", dtl.Text);
+            Assert.Equal(dtl.MinimumSize, dtl.Size);
             Ui.Find<TextBox>(dtl, "txTitle").Text = "A renamed";
             Ui.Find<ComboBox>(dtl, "RifPri").SelectedIndex = 1;
             Ui.Find<CheckBox>(dtl, "SwiDate").Checked = true;
