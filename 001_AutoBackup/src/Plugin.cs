@@ -25,8 +25,9 @@ namespace AutoBackup
         private void AfterLoad(object sender, EventArgs e)
         {
             pDS = new DataSet();
-            // Snapshot taken before any edits.
-            pDS.ReadXml(Comunicator.FileName);
+            // Snapshot taken before any edits; a new list (no file name) has none.
+            if (Comunicator.FileName != "")
+                pDS.ReadXml(Comunicator.FileName);
             pFileName = Comunicator.FileName;
         }
 
@@ -38,6 +39,7 @@ namespace AutoBackup
             {
                 string nm = string.Format("{0}_files\\{1}.xml",
                     pFileName.Substring(0, pFileName.LastIndexOf('.')), DateTime.Now.ToString("yyyyMMdd_HHmmss"));
+                System.IO.Directory.CreateDirectory(pFileName.Substring(0, pFileName.LastIndexOf('.')) + "_files");
                 pDS.WriteXml(nm, XmlWriteMode.IgnoreSchema);
             } 
         }

@@ -654,8 +654,9 @@ namespace ToDo
             {
                 if (treeToDo.SelectedNode != null)
                 {
-                    // Inserts at the slot right after the selected node's index.
-                    parNodes.Insert(treeToDo.SelectedNode.Index + 1, node);
+                    // Inserts at the slot right after the selected node's index, or last when the
+                    // collection is shorter (Mono throws where .NET clamps).
+                    parNodes.Insert(Math.Min(treeToDo.SelectedNode.Index + 1, parNodes.Count), node);
                 }
                 else
                 {
@@ -1076,7 +1077,7 @@ namespace ToDo
             ToDoItem.IdMax = 0;
 
             tmpColl = this.treeToDo.Nodes;
-            foreach (DataRow row in pDS.Tables["todo"].Rows)
+            foreach (DataRow row in parTable.Rows)
             {
                 // A deeper row becomes a child of the node just added. lastLevel jumps to the
                 // row's level even if it rose by more than one.
