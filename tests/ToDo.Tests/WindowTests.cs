@@ -190,5 +190,21 @@ namespace ToDo.Tests
             Assert.Equal(DateTime.Now.ToLongDateString(), lab.Text);
             frm.Dispose();
         }
+
+        [Fact]
+        public void TheDockedBarKeepsToTheRightEdgeAndGoesBack()
+        {
+            frmMain frm = Open(Row("A", 0));
+            Rectangle before = frm.Bounds, area = Screen.FromControl(frm).WorkingArea;
+            AppBar.RegisterBar(frm);
+            Assert.Equal(new Rectangle(area.Right - before.Width, area.Top, before.Width, area.Height), frm.Bounds);
+            frm.Location = new Point(0, 0);
+            Ui.Call(frm, "WndProc", Message.Create(frm.Handle, 0x7E, IntPtr.Zero, IntPtr.Zero));
+            Assert.Equal(area.Right, frm.Right);
+            AppBar.RegisterBar(frm);
+            Assert.False(AppBar.fBarRegistered);
+            Assert.Equal(before, frm.Bounds);
+            frm.Dispose();
+        }
     }
 }
