@@ -38,6 +38,7 @@ namespace ToDo.Plugin
 		{
 			pToDoItems = null;
 			SelectedItem = null;
+			FileName = "";
 			OnTop = false;
 		}
 		
@@ -95,9 +96,9 @@ namespace ToDo.Plugin
 		/// </summary>
 		private object pAsk(TagEventHandler parEvent, object parTag)
 		{
-			TagEventArgs e = new TagEventArgs(parTag);
 			if (parEvent == null)
 				return null;
+			TagEventArgs e = new TagEventArgs(parTag);
 			parEvent(this, e);
 			return e.Tag;
 		}

@@ -32,7 +32,7 @@ namespace ExamplePlugin
         {
             if (pStatus != null)
                 pStatus.Text = parWhat + ": " + (Comunicator.SelectedItem == null ? "(nothing)" : Comunicator.SelectedItem.Title)
-                    + " in " + Path.GetFileName(Comunicator.FileName ?? "");
+                    + " in " + Path.GetFileName(Comunicator.FileName);
         }
 
         private static System.Windows.Forms.MenuItem pMenu(string parText, EventHandler parClick)
