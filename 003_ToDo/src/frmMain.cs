@@ -341,9 +341,11 @@ namespace ToDo
 
             if (row["FontName"] != DBNull.Value)
             {
-                this.fontdiag.Font = new Font(row["FontName"].ToString(), Utility.OtF(row["FontSize"]), (FontStyle)Utility.OtI(row["FontStyle"]));
-                this.treeToDo.Font = this.fontdiag.Font;
-                this.lstSearch.Font = this.fontdiag.Font;
+                // The dialog keeps a copy of its own, so the tree and the list keep this one.
+                Font fnt = new Font(row["FontName"].ToString(), Utility.OtF(row["FontSize"]), (FontStyle)Utility.OtI(row["FontStyle"]));
+                this.fontdiag.Font = fnt;
+                this.treeToDo.Font = fnt;
+                this.lstSearch.Font = fnt;
             }
             if (this.GetNotifyIcon() < this.ilIcons.Images.Count)
                 this.SetNotifyIcon(this.GetNotifyIcon());
@@ -644,8 +646,9 @@ namespace ToDo
             tdi.Node = node;
             tdi.Guid = Guid.NewGuid();
             // NodeFont is always set here, and treeToDo_AfterCheck builds new fonts from it, so
-            // nodes must come through this method.
-            node.NodeFont = this.fontdiag.Font;
+            // nodes must come through this method. It is a copy: Mono's FontDialog disposes its own
+            // Font whenever the choice in the dialog changes.
+            node.NodeFont = (Font)this.fontdiag.Font.Clone();
 
             // parSwiAddRow marks a user- or plugin-created item. It is placed after the selection,
             // gets a DataRow and takes the next IdMax. The load path instead appends, and
@@ -950,6 +953,8 @@ namespace ToDo
             // Clears the table and tree together and tells plugins there is no selection and no
             // file name.
             this.pDS.Tables["todo"].Rows.Clear();
+            // Mono's Nodes.Clear() leaves SelectedNode on a removed node, where AddNode would insert.
+            this.treeToDo.SelectedNode = null;
             this.treeToDo.Nodes.Clear();
             this.pFileName = "";
             this.pComunicator.OnSelectedItemChanged(null);
@@ -1157,7 +1162,8 @@ namespace ToDo
         protected void pLoadFile(string parFileName)
         {
             // ReadXml adds to the existing rows, so both the tree and the table are emptied first.
-            // If the read fails, the list stays empty.
+            // If the read fails, the list stays empty. The selection goes first, as in pNew.
+            this.treeToDo.SelectedNode = null;
             this.treeToDo.Nodes.Clear();
             this.pDS.Tables["ToDo"].Rows.Clear();
 
@@ -2123,6 +2129,28 @@ namespace ToDo
             }
         }
 
+        /// <summary>
+        /// Ctrl+arrows in the tree go to treeToDo_KeyDown before the tree sees them: Mono's TreeView
+        /// moves the selection for an arrow key, Ctrl held or not, before it raises KeyDown.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            switch (keyData)
+            {
+                case Keys.Control | Keys.Left:
+                case Keys.Control | Keys.Up:
+                case Keys.Control | Keys.Down:
+                case Keys.Control | Keys.Right:
+                    if (this.treeToDo.Focused)
+                    {
+                        this.treeToDo_KeyDown(this.treeToDo, new KeyEventArgs(keyData));
+                        return true;
+                    }
+                    break;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
         private void treeToDo_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
             if (e.Control)
@@ -2241,8 +2269,9 @@ namespace ToDo
             this.pSaveFile(false, false);
             if (this.PrintDiag.ShowDialog() == DialogResult.OK)
             {
-                // Mono's print preview leaves its own controller on the document; print to the printer again.
-                pPrintDoc.PrintController = new PrintControllerWithStatusDialog(new StandardPrintController());
+                // Mono's print preview leaves its own controller on the document; print to the printer again,
+                // through a controller that the next preview replaces (it keeps a PrintControllerWithStatusDialog).
+                pPrintDoc.PrintController = new StandardPrintController();
                 pPrintDoc.Print();
             }
         }
@@ -2615,6 +2644,9 @@ namespace ToDo
                 this.pSaveFile(false);
 
             this.pUnregisterHK();
+            // The tray icon leaves the tray now: under Mono a shown one is removed by its finalizer
+            // at shutdown, which crashes or hangs.
+            this.Ni.Visible = false;
             // While a bar is registered, the same call as the None menu item is made before
             // closing.
             if (AppBar.fBarRegistered)
@@ -2821,11 +2853,12 @@ namespace ToDo
             if (this.fontdiag.ShowDialog() == DialogResult.OK)
             {
                 // The strikeout variant is built from the chosen font so that done items keep its
-                // face and size.
-                SetFontNode(this.treeToDo.Nodes, this.fontdiag.Font,
-                    new Font(this.fontdiag.Font.Name, this.fontdiag.Font.Size, this.fontdiag.Font.Style | FontStyle.Strikeout));
-                this.treeToDo.Font = this.fontdiag.Font;
-                this.lstSearch.Font = this.fontdiag.Font;
+                // face and size. The tree gets a copy, which the dialog does not dispose.
+                Font fnt = (Font)this.fontdiag.Font.Clone();
+                SetFontNode(this.treeToDo.Nodes, fnt,
+                    new Font(fnt.Name, fnt.Size, fnt.Style | FontStyle.Strikeout));
+                this.treeToDo.Font = fnt;
+                this.lstSearch.Font = fnt;
             }
         }
 

@@ -137,12 +137,14 @@ namespace ExamplePlugin
 
         private void AddSibling(object sender, EventArgs e)
         {
+            if (Comunicator.SelectedItem == null) return;
             IToDoItem parent = Comunicator.GetItemParent(Comunicator.SelectedItem);
             Comunicator.AddItem(parent == null ? Guid.Empty : parent.Guid);
         }
 
         private void RemoveById(object sender, EventArgs e)
         {
+            if (Comunicator.SelectedItem == null) return;
             Comunicator.RemoveItem(Comunicator.SelectedItem.Guid);
         }
     }

@@ -1,5 +1,6 @@
 // STAND-IN for the error-report web page that garlevanErrRep posts to (the real one can't be had).
-// Listens on 127.0.0.1 at the port given on the command line, decodes each form POST
+// Listens at the port given on the command line for any host name (so a name that /etc/hosts points at
+// 127.0.0.1, such as ToDo.exe's report host, reaches it), decodes each form POST
 // (exception, mail, notes, program, system), appends the fields to a file, prints them and answers 200.
 // Usage: mono ReportServer.exe <port> [file]   (file defaults to reports.txt)
 using System;
@@ -16,9 +17,9 @@ namespace ReportServer
         {
             string file = args.Length > 1 ? args[1] : "reports.txt";
             HttpListener listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + int.Parse(args[0]) + "/");
+            listener.Prefixes.Add("http://+:" + int.Parse(args[0]) + "/");
             listener.Start();
-            Console.WriteLine("Report server listening on 127.0.0.1:" + args[0] + ", writing to " + file);
+            Console.WriteLine("Report server listening on port " + args[0] + ", writing to " + file);
             while (true)
             {
                 HttpListenerContext ctx = listener.GetContext();
