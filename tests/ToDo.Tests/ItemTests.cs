@@ -49,12 +49,12 @@ namespace ToDo.Tests
         {
             frmMain frm = Open(Row("A", 0), Row("B", 1), Row("C", 1), Row("D", 0));
             Select(frm, "C");
-            CtrlKey(frm, Keys.Up);
+            CtrlKey(frm, "Up");
             Assert.Equal("A(C,B),D", Dump(Tree(frm).Nodes));
-            CtrlKey(frm, Keys.Down);
-            CtrlKey(frm, Keys.Left);
+            CtrlKey(frm, "Down");
+            CtrlKey(frm, "Left");
             Assert.Equal("A(B),C,D", Dump(Tree(frm).Nodes));
-            CtrlKey(frm, Keys.Right);
+            CtrlKey(frm, "Right");
             Assert.Equal("A(B,C),D", Dump(Tree(frm).Nodes));
             Assert.Same(Node(frm, "C"), Tree(frm).SelectedNode);
 
@@ -87,9 +87,9 @@ namespace ToDo.Tests
             Assert.Equal(Color.DarkRed, a.Node.ForeColor);
 
             Ui.Menu(frm, "mnuIncPri");
-            CtrlKey(frm, Keys.Oemplus);
+            CtrlKey(frm, "plus");
             Assert.Equal(0, a.Priority);
-            CtrlKey(frm, Keys.OemMinus);
+            CtrlKey(frm, "minus");
             Assert.Equal(1, a.Priority);
 
             // The context menu holds a copy of Priority level.

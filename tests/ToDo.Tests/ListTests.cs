@@ -54,16 +54,21 @@ namespace ToDo.Tests
         public void NewListEmptiesTheTreeAndTheTitle()
         {
             frmMain frm = Open(Row("A", 0), Row("B", 1));
+            Select(frm, "B");
             Ui.Menu(frm, "mnuNew");
             Assert.Empty(Tree(frm).Nodes);
             Assert.Equal("(untitled) - garlevan's ToDo", frm.Text);
+            // Whatever was selected, a new item goes to the top of the new list.
+            Ui.Menu(frm, "mnuAddNew");
+            Assert.Equal("New item ", Dump(Tree(frm).Nodes));
             frm.Dispose();
         }
 
         [Fact]
         public void AFileThatIsNotAListSaysUnrecognizedFormat()
         {
-            frmMain frm = Open(Row("A", 0));
+            frmMain frm = Open(Row("A", 0), Row("B", 1));
+            Select(frm, "B");
             string bad = Path.Combine(Ui.TempDir(), "notes.txt");
             File.WriteAllText(bad, "just some notes");
             string caption = null;
@@ -79,6 +84,8 @@ namespace ToDo.Tests
             Assert.Equal("Error", caption);
             Assert.Empty(Tree(frm).Nodes);
             Assert.Equal("list.xml - garlevan's ToDo", frm.Text);
+            Ui.Menu(frm, "mnuAddNew");
+            Assert.Equal("New item ", Dump(Tree(frm).Nodes));
             frm.Dispose();
         }
 

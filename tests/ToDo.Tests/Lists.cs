@@ -78,10 +78,11 @@ namespace ToDo.Tests
             return n;
         }
 
-        /// <summary>A key pressed in the tree with Ctrl held.</summary>
-        public static void CtrlKey(frmMain parFrm, Keys parKey)
+        /// <summary>A key (xdotool's name) pressed in the tree with Ctrl held, on the X display as the user presses it.</summary>
+        public static void CtrlKey(frmMain parFrm, string parKey)
         {
-            Ui.Call(parFrm, "treeToDo_KeyDown", Tree(parFrm), new KeyEventArgs(Keys.Control | parKey));
+            Tree(parFrm).Focus();
+            Ui.Press(parFrm, "ctrl+" + parKey);
         }
     }
 }

@@ -149,6 +149,11 @@ namespace ToDo.Tests
             Assert.Equal("A,B,Plugin node", Dump(Tree(frm).Nodes));
             Ui.All(dtl).OfType<Button>().First(b => b.Text == "Remove by ID").PerformClick();
             Assert.Equal("A,Plugin node", Dump(Tree(frm).Nodes));
+            // With nothing selected, on a new list, both do nothing.
+            Ui.Menu(frm, "mnuNew");
+            foreach (string button in new[] { "Add sibling", "Remove by ID" })
+                Ui.All(dtl).OfType<Button>().First(b => b.Text == button).PerformClick();
+            Assert.Empty(Tree(frm).Nodes);
             dtl.Close();
 
             Ui.FileDialog(list);

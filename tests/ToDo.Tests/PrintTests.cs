@@ -30,6 +30,18 @@ namespace ToDo.Tests
             });
         }
 
+        /// <summary>Whether the printer's queue is empty (CUPS's lpstat lists no job).</summary>
+        private static bool QueueEmpty()
+        {
+            var psi = new System.Diagnostics.ProcessStartInfo("lpstat", "-o") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var p = System.Diagnostics.Process.Start(psi))
+            {
+                string jobs = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return jobs.Trim() == "";
+            }
+        }
+
         [Fact]
         public void PageSetupPreviewAndPrintReachThePrinter()
         {
@@ -37,18 +49,25 @@ namespace ToDo.Tests
             Press("Page Setup", "OK");
             Ui.Menu(frm, "mnuPagSetup");
 
-            bool previewed = false;
-            Ui.WhenOpen("PrintPreview", f => previewed = true);
-            Ui.Menu(frm, "mnuPrintPreview");
-            Assert.True(previewed);
-
             string pdfDir = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
             Directory.CreateDirectory(pdfDir);
             var before = new HashSet<string>(Directory.GetFiles(pdfDir));
-            Press("Print", "OK");
-            Ui.Menu(frm, "mnuPrint");
-            string pdf = null;
-            Assert.True(Ui.PumpUntil(() => (pdf = Directory.GetFiles(pdfDir).FirstOrDefault(p => !before.Contains(p))) != null, 20000), "no PDF printed");
+            string[] printed = null;
+            // Preview, Print, Preview, Print: each preview stays on screen, each print makes one PDF.
+            for (int i = 1; i <= 2; i++)
+            {
+                bool previewed = false;
+                Ui.WhenOpen("PrintPreview", f => previewed = true);
+                Ui.Menu(frm, "mnuPrintPreview");
+                Assert.True(previewed);
+
+                Press("Print", "OK");
+                Ui.Menu(frm, "mnuPrint");
+                Assert.True(Ui.PumpUntil(() => (printed = Directory.GetFiles(pdfDir).Where(p => !before.Contains(p)).ToArray()).Length >= i
+                    && QueueEmpty(), 30000), "no PDF printed");
+                Assert.Equal(i, printed.Length);
+            }
+            string pdf = printed[0];
             Ui.PumpUntil(() => File.ReadAllText(pdf).Contains("%%EOF"), 5000);
             Assert.True(Regex.Matches(File.ReadAllText(pdf), @"/Type\s*/Page\b").Count > 1);
             frm.Dispose();

@@ -100,6 +100,7 @@ namespace ToDo.Tests
                 Assert.Equal(new Size(450, 320), next.DetailsWndSize);
                 Font f = Ui.Get<FontDialog>(next, "fontdiag").Font;
                 Assert.Equal(new object[] { font.Name, font.Size, font.Style }, new object[] { f.Name, f.Size, f.Style });
+                Assert.True(WindowTests.ChooseFontSize(next, "12"));
                 Assert.Equal(2, Ui.Call(next, "GetNotifyIcon"));
                 Assert.Equal(list, Ui.Get<string>(next, "pFileName"));
                 Assert.Single(Ui.Get<TreeView>(next, "treeToDo").Nodes.Cast<TreeNode>());

@@ -138,6 +138,27 @@ namespace ToDo.Tests
             Get<MenuItem>(parObj, parName).PerformClick();
         }
 
+        /// <summary>
+        /// Presses parKeys (xdotool's names, e.g. "ctrl+Up") on the X display with parForm's window focused, inside
+        /// a message loop of Application.Run: Application.DoEvents does not hand keys to ProcessCmdKey as the program's loop does.
+        /// </summary>
+        public static void Press(Form parForm, string parKeys)
+        {
+            var loop = new ApplicationContext();
+            string[] steps = { "windowfocus --sync " + parForm.Handle, null, "key " + parKeys, null, null };
+            int step = 0;
+            Every(() =>
+            {
+                if (step == steps.Length) { loop.ExitThread(); return true; }
+                if (steps[step] != null)
+                    using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("xdotool", steps[step]) { UseShellExecute = false }))
+                        p.WaitForExit();
+                step++;
+                return false;
+            });
+            Application.Run(loop);
+        }
+
         public static string TempDir()
         {
             string d = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "todotest-" + Guid.NewGuid().ToString("N"));

@@ -11,6 +11,27 @@ namespace ToDo.Tests
     /// <summary>Jobs 10 to 13 and 17 to 20: the details window, search, stuff to do, view options, about, tray, toolbar and quit.</summary>
     public class WindowTests
     {
+        /// <summary>Picks parSize in the size list of the real View > Font... dialog, as a click does, then OK; says whether the tree's fonts could still be drawn meanwhile.</summary>
+        internal static bool ChooseFontSize(frmMain parFrm, string parSize)
+        {
+            bool drawable = false;
+            Ui.Every(() =>
+            {
+                Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Font" && f.Visible);
+                if (dlg == null) return false;
+                Ui.All(dlg).OfType<ListBox>().First(l => l.Items.Contains("72")).SelectedItem = parSize;
+                drawable = Tree(parFrm).Nodes.Cast<TreeNode>().Select(n => n.NodeFont).Concat(new[] { Tree(parFrm).Font }).All(f =>
+                {
+                    try { return f.GetHeight() > 0; }
+                    catch (ArgumentException) { return false; }
+                });
+                Ui.All(dlg).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                return true;
+            });
+            Ui.Menu(parFrm, "mnuFont");
+            return drawable;
+        }
+
         [Fact]
         public void DetailsOkWritesTheItemCancelDoesNotAndTheSizeIsKept()
         {
@@ -107,18 +128,10 @@ namespace ToDo.Tests
             Ui.Menu(frm, "mnuSwiToolBar");
             Assert.True(Ui.Get<Panel>(frm, "panTop").Visible);
 
-            var font = new Font(FontFamily.GenericSerif, 12F);
-            Ui.Get<FontDialog>(frm, "fontdiag").Font = font;
-            Ui.Every(() =>
-            {
-                Form dlg = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Font");
-                if (dlg == null) return false;
-                Ui.All(dlg).OfType<Button>().First(b => b.Text == "OK").PerformClick();
-                return true;
-            });
-            Ui.Menu(frm, "mnuFont");
-            Assert.Equal(font.Name, Tree(frm).Font.Name);
-            Assert.Equal(font.Name, Node(frm, "A").NodeFont.Name);
+            // Mono's FontDialog disposes its Font whenever the choice changes: the tree's fonts must stay drawable, twice.
+            Assert.True(ChooseFontSize(frm, "12"));
+            Assert.Equal(new[] { 12F, 12F }, new[] { Tree(frm).Font.Size, Node(frm, "A").NodeFont.Size });
+            Assert.True(ChooseFontSize(frm, "14"));
 
             Ui.WhenOpen("frmTrayIcon", f =>
             {
@@ -142,6 +155,8 @@ namespace ToDo.Tests
             Ui.Menu(frm, "mnuAddNew");
             Ui.Menu(frm, "mnuQuit");
             Assert.True(frm.IsDisposed);
+            // A tray icon still shown is removed by its finalizer at shutdown, which crashes Mono.
+            Assert.False(Ui.Get<NotifyIcon>(frm, "Ni").Visible);
             Assert.Contains("<Title>New item </Title>", File.ReadAllText(list));
             Assert.Contains("<Autosave>true</Autosave>", File.ReadAllText(Path.Combine(dir, "config.xml")));
         }
