@@ -145,6 +145,7 @@ namespace ToDo.Tests
         public static void Press(Form parForm, string parKeys)
         {
             var loop = new ApplicationContext();
+            // One step a tick; a null step lets the loop handle what came before.
             string[] steps = { "windowfocus --sync " + parForm.Handle, null, "key " + parKeys, null, null };
             int step = 0;
             Every(() =>
