@@ -2132,23 +2132,33 @@ namespace ToDo
         /// <summary>
         /// Ctrl+arrows in the tree go to treeToDo_KeyDown before the tree sees them: Mono's TreeView
         /// moves the selection for an arrow key, Ctrl held or not, before it raises KeyDown.
+        /// An error in a command started by its shortcut goes to Application.ThreadException: Mono's
+        /// message loop calls ProcessCmdKey outside the handler that raises that event.
         /// </summary>
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
-            switch (keyData)
+            try
             {
-                case Keys.Control | Keys.Left:
-                case Keys.Control | Keys.Up:
-                case Keys.Control | Keys.Down:
-                case Keys.Control | Keys.Right:
-                    if (this.treeToDo.Focused)
-                    {
-                        this.treeToDo_KeyDown(this.treeToDo, new KeyEventArgs(keyData));
-                        return true;
-                    }
-                    break;
+                switch (keyData)
+                {
+                    case Keys.Control | Keys.Left:
+                    case Keys.Control | Keys.Up:
+                    case Keys.Control | Keys.Down:
+                    case Keys.Control | Keys.Right:
+                        if (this.treeToDo.Focused)
+                        {
+                            this.treeToDo_KeyDown(this.treeToDo, new KeyEventArgs(keyData));
+                            return true;
+                        }
+                        break;
+                }
+                return base.ProcessCmdKey(ref msg, keyData);
             }
-            return base.ProcessCmdKey(ref msg, keyData);
+            catch (Exception ex)
+            {
+                Application.OnThreadException(ex);
+                return true;
+            }
         }
 
         private void treeToDo_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -2850,6 +2860,8 @@ namespace ToDo
 
         private void MnuFontClick(object sender, EventArgs e)
         {
+            // Mono's dialog keeps a choice changed before Cancel, so it gets back a copy of the font it had.
+            Font fntOld = (Font)this.fontdiag.Font.Clone();
             if (this.fontdiag.ShowDialog() == DialogResult.OK)
             {
                 // The strikeout variant is built from the chosen font so that done items keep its
@@ -2859,6 +2871,10 @@ namespace ToDo
                     new Font(fnt.Name, fnt.Size, fnt.Style | FontStyle.Strikeout));
                 this.treeToDo.Font = fnt;
                 this.lstSearch.Font = fnt;
+            }
+            else
+            {
+                this.fontdiag.Font = fntOld;
             }
         }
 

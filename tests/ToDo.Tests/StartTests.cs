@@ -67,6 +67,32 @@ namespace ToDo.Tests
         }
 
         [Fact]
+        public void AnErrorFromAMenuShortcutGoesToThreadException()
+        {
+            frmMain frm = Lists.Open(Lists.Row("A", 0));
+            // A row with no DueTo cannot be read.
+            string bad = Lists.Write(Ui.TempDir(), "<todo><Title>NoDue</Title><Priority>3</Priority><Level>0</Level></todo>");
+            Exception seen = null;
+            System.Threading.ThreadExceptionEventHandler hook = (s, e) => seen = e.Exception;
+            Application.ThreadException += hook;
+            // The reporter that an earlier start through Utility.Main hooked may show its window too.
+            Timer close = Ui.Every(() => Ui.Click(Ui.OpenForm("frmError"), "cmdClose"));
+            Ui.FileDialog(bad);
+            try
+            {
+                Ui.Press(frm, "ctrl+o");
+            }
+            finally
+            {
+                close.Stop();
+                Application.ThreadException -= hook;
+            }
+            Assert.IsType<InvalidCastException>(seen);
+            Assert.False(frm.IsDisposed);
+            frm.Dispose();
+        }
+
+        [Fact]
         public void QuittingSavesTheSettingsAndTheNextStartRestoresThem()
         {
             string dir = Ui.TempDir(), list = Path.Combine(dir, "list.xml");

@@ -11,8 +11,8 @@ namespace ToDo.Tests
     /// <summary>Jobs 10 to 13 and 17 to 20: the details window, search, stuff to do, view options, about, tray, toolbar and quit.</summary>
     public class WindowTests
     {
-        /// <summary>Picks parSize in the size list of the real View > Font... dialog, as a click does, then OK; says whether the tree's fonts could still be drawn meanwhile.</summary>
-        internal static bool ChooseFontSize(frmMain parFrm, string parSize)
+        /// <summary>Picks parSize in the size list of the real View > Font... dialog, as a click does, then parButton; says whether the tree's fonts could still be drawn meanwhile.</summary>
+        internal static bool ChooseFontSize(frmMain parFrm, string parSize, string parButton = "OK")
         {
             bool drawable = false;
             Ui.Every(() =>
@@ -25,7 +25,7 @@ namespace ToDo.Tests
                     try { return f.GetHeight() > 0; }
                     catch (ArgumentException) { return false; }
                 });
-                Ui.All(dlg).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                Ui.All(dlg).OfType<Button>().First(b => b.Text == parButton).PerformClick();
                 return true;
             });
             Ui.Menu(parFrm, "mnuFont");
@@ -132,6 +132,10 @@ namespace ToDo.Tests
             Assert.True(ChooseFontSize(frm, "12"));
             Assert.Equal(new[] { 12F, 12F }, new[] { Tree(frm).Font.Size, Node(frm, "A").NodeFont.Size });
             Assert.True(ChooseFontSize(frm, "14"));
+            // Mono's FontDialog keeps a changed choice after Cancel: new items and the saved settings must not take it.
+            Assert.True(ChooseFontSize(frm, "28", "Cancel"));
+            Ui.Menu(frm, "mnuAddNew");
+            Assert.Equal(14F, Node(frm, "New item ").NodeFont.Size);
 
             Ui.WhenOpen("frmTrayIcon", f =>
             {
@@ -140,7 +144,9 @@ namespace ToDo.Tests
             });
             Ui.Menu(frm, "mnuTrayIcon");
             Assert.Equal(2, Ui.Call(frm, "GetNotifyIcon"));
-            frm.Dispose();
+            Ui.Answer("Yes");
+            frm.Close();
+            Assert.Contains("<FontSize>14</FontSize>", File.ReadAllText(Ui.Get<string>(frm, "pCfgFile")));
         }
 
         [Fact]
