@@ -68,6 +68,7 @@ namespace garlevan.ErrRep
                 // Read on every call, so changing ShowOnTop affects the next report.
                 f.TopMost = pSwiOnTop;
                 f.ShowDialog();
+                f.Dispose();
             }
             catch (Exception ex)
             {

@@ -385,8 +385,8 @@ namespace garlevan.ErrRep
 				streamOut.Close();
 
                 // Failures while connecting, sending or waiting for the response are caught here
-                // and shown as a message. The response content is ignored.
-                req.GetResponse();
+                // and shown as a message. The response content is ignored and the response closed.
+                req.GetResponse().Close();
 			}
 			catch
 			{

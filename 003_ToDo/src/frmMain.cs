@@ -1007,9 +1007,11 @@ namespace ToDo
                 {
                     this.pDS.WriteXml(tmpName);
                     // Remembers the last file in the config row, which must already exist at index
-                    // 0.
+                    // 0. In a safe start the settings are written only when the user agrees on
+                    // quitting.
                     this.pDsCfg.Tables["Data"].Rows[0]["LastFile"] = tmpName;
-                    this.pDsCfg.WriteXml(pCfgFile);
+                    if (!this.SafeStart)
+                        this.pDsCfg.WriteXml(pCfgFile);
                     this.pFileName = tmpName;
                     this.pRefreshTitle();
                     this.pComunicator.OnAfterSave(pFileName);
@@ -1054,13 +1056,16 @@ namespace ToDo
         /// </summary>
         protected void pLoadFile()
         {
-            // The last-file entry is updated after the load call returns.
+            // The last-file entry is updated after the load call returns, with the file that was
+            // opened: none when the load failed.
             ofd.Filter = "ToDo lists (.xml, .todo)|*.xml; *.todo";
             if (ofd.ShowDialog() == DialogResult.OK)
             {
                 this.pLoadFile(ofd.FileName);
-                this.pDsCfg.Tables["Data"].Rows[0]["LastFile"] = ofd.FileName;
-                this.pDsCfg.WriteXml(this.pCfgFile);
+                this.pDsCfg.Tables["Data"].Rows[0]["LastFile"] = this.pFileName;
+                // In a safe start the settings are written only when the user agrees on quitting.
+                if (!this.SafeStart)
+                    this.pDsCfg.WriteXml(this.pCfgFile);
             }
         }
 
@@ -1174,6 +1179,9 @@ namespace ToDo
             catch 
             {
                 MessageBox.Show(String.Format("Unable to open the file '{0}'.\r\nUnrecognized file format.", parFileName), "Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                // The emptied list belongs to no file, so a later Save asks for a name.
+                this.pFileName = "";
+                this.pRefreshTitle();
                 return;
             }
 
@@ -1799,6 +1807,7 @@ namespace ToDo
             // 
             this.pPrintDoc.DocumentName = "To Do";
             this.pPrintDoc.PrintPage += new System.Drawing.Printing.PrintPageEventHandler(this.pPrintDoc_PrintPage);
+            this.pPrintDoc.BeginPrint += new System.Drawing.Printing.PrintEventHandler(this.pPrintDoc_BeginPrint);
             // 
             // mnuProp
             // 
@@ -2045,8 +2054,9 @@ namespace ToDo
 
         private void TreeToDoAfterLabelEdit(object sender, NodeLabelEditEventArgs e)
         {
-            ((ToDoItem)e.Node.Tag).Row["Title"] = e.Node.Text;
-            ((ToDoItem)e.Node.Tag).Title = e.Node.Text;
+            // The node takes the new text only after this event; a null Label leaves the title as it is.
+            ((ToDoItem)e.Node.Tag).Row["Title"] = e.Label ?? e.Node.Text;
+            ((ToDoItem)e.Node.Tag).Title = e.Label ?? e.Node.Text;
             this.pComunicator.OnSelectedItemModified();
         }
 
@@ -2286,6 +2296,13 @@ namespace ToDo
             }
         }
 
+        private void pPrintDoc_BeginPrint(System.Object sender, System.Drawing.Printing.PrintEventArgs e)
+        {
+            // Each print job starts from the first row, also one started again from the preview
+            // window.
+            this.pPrintRowAt = 0;
+        }
+
         private void pPrintDoc_PrintPage(System.Object sender, System.Drawing.Printing.PrintPageEventArgs e)
         {
             // Prints the flat table in order, indenting each row by one line height per level and
@@ -2313,6 +2330,7 @@ namespace ToDo
                         left + height + e.Graphics.MeasureString(row["Title"].ToString(), fnt).Width, top + height / 2);
 
                 e.Graphics.DrawString(row["Title"].ToString(), fnt, printColBrush, left + height, top);
+                printColBrush.Dispose();
 
                 top += height;
 

@@ -220,7 +220,7 @@ namespace ToDo {
 			// 
 			// RifPri
 			// 
-			this.RifPri.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.RifPri.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
 			this.RifPri.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
 			this.RifPri.Items.AddRange(new object[] {
 				"Critical",
@@ -316,7 +316,7 @@ namespace ToDo {
 			// 
 			// label2
 			// 
-			this.label2.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+			this.label2.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)));
 			this.label2.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.label2.Location = new System.Drawing.Point(4, 33);
 			this.label2.Name = "label2";
@@ -399,13 +399,14 @@ namespace ToDo {
             pItem.ExtendedText = rtxDes.RichTextBox.Rtf;
             pItem.SimpleExtendedText = rtxDes.RichTextBox.Text;
 
-            // Listeners are notified only after every field has been written.
-            pComunicator.OnSelectedItemModified();
-
             foreach (Control lCtr in pControls)
             {
                 lCtr.Tag = true;
             }
+
+            // Listeners are notified only after every field has been written and the plugin
+            // controls are marked confirmed.
+            pComunicator.OnSelectedItemModified();
             this.Close();
         }
 

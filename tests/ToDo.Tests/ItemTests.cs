@@ -33,6 +33,7 @@ namespace ToDo.Tests
             Ui.Call(frm, "treeToDo_DoubleClick", frm, EventArgs.Empty);
             TypeTitle(frm, "C3");
             Assert.Equal("C3", Item(frm, "C3").Title);
+            Assert.Equal("C3", Item(frm, "C3").Row["Title"]);
 
             Ui.Menu(frm, "mnuSwiWarnDelete");
             Ui.Answer("No");

@@ -80,12 +80,22 @@ namespace ToDo.Tests
                 box.Close();
                 return true;
             });
-            Ui.Call(frm, "pLoadFile", bad);
+            string list = Ui.Get<string>(frm, "pFileName"), before = File.ReadAllText(list);
+            Ui.FileDialog(bad);
+            Ui.Menu(frm, "mnuLoad");
             Assert.Equal("Error", caption);
             Assert.Empty(Tree(frm).Nodes);
-            Assert.Equal("list.xml - garlevan's ToDo", frm.Text);
+            // The emptied list belongs to no file, and the file that failed is not the last file.
+            Assert.Equal("(untitled) - garlevan's ToDo", frm.Text);
+            Assert.Equal("", Ui.Get<DataSet>(frm, "pDsCfg").Tables["Data"].Rows[0]["LastFile"]);
             Ui.Menu(frm, "mnuAddNew");
             Assert.Equal("New item ", Dump(Tree(frm).Nodes));
+            // Save asks for a name instead of writing over the list that was open before.
+            string other = Path.Combine(Path.GetDirectoryName(list), "other.xml");
+            Ui.FileDialog(other);
+            Ui.Menu(frm, "mnuSave");
+            Assert.Equal(before, File.ReadAllText(list));
+            Assert.Contains("<Title>New item </Title>", File.ReadAllText(other));
             frm.Dispose();
         }
 

@@ -90,8 +90,12 @@ namespace ToDo.Tests
             Ui.Call(frm, "AddNode");
             Ui.Menu(frm, "mnuProp");
             Form dtl = Ui.OpenForm("frmProperties");
-            Assert.Contains(Ui.All(dtl), c => c.Text == "Add sibling");
-            dtl.Close();
+            // OK marks the plugins' controls confirmed before the plugins hear of the change.
+            Control pan = Ui.All(dtl).First(c => c.Text == "Add sibling").Parent;
+            object confirmed = null;
+            Api(frm).SelectedItemModified += delegate { confirmed = pan.Tag; };
+            Ui.Click(dtl, "pulOk");
+            Assert.Equal(true, confirmed);
             frm.Dispose();
         }
 

@@ -87,6 +87,11 @@ namespace ToDo.Tests
             Assert.True(perPage > 1 && perPage < 100);
             Assert.Equal(Enumerable.Range(1, ends.Count - 1).Select(i => i * perPage), ends.Take(ends.Count - 1));
             Assert.Equal(-1, ends.Last());
+            // Printed again, as the preview window's Print button does, it starts from the first row.
+            int[] first = ends.ToArray();
+            ends.Clear();
+            doc.Print();
+            Assert.Equal(first, ends);
             frm.Dispose();
 
             // A list that fills its last page exactly asks for no further page.

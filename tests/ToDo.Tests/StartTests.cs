@@ -165,8 +165,9 @@ namespace ToDo.Tests
         [Fact]
         public void SafeStartSkipsTheSettingsButSaveOpenAndTrayIconWork()
         {
-            string dir = Ui.TempDir(), list = Path.Combine(dir, "list.xml");
-            File.WriteAllText(Path.Combine(dir, "config.xml"), "<Config><data><OnTop>true</OnTop><ShowToolBar>false</ShowToolBar></data></Config>");
+            string dir = Ui.TempDir(), list = Path.Combine(dir, "list.xml"), cfg = Path.Combine(dir, "config.xml");
+            File.WriteAllText(cfg, "<Config><data><OnTop>true</OnTop><ShowToolBar>false</ShowToolBar></data></Config>");
+            string settings = File.ReadAllText(cfg);
             var frm = NewMain(dir, true);
             frm.Show();
             Assert.False(frm.TopMost);
@@ -180,8 +181,13 @@ namespace ToDo.Tests
             Assert.Equal(1, Ui.Call(frm, "GetNotifyIcon"));
             Assert.Single(Ui.Get<TreeView>(frm, "treeToDo").Nodes.Cast<TreeNode>());
 
+            // With autosave on, the list is saved on quitting, and No keeps the user's settings as they were.
+            Ui.Menu(frm, "SwiAuto");
+            Ui.Get<TreeView>(frm, "treeToDo").Nodes[0].Text = "Saved on quit";
             Ui.Answer("No");
             frm.Close();
+            Assert.Contains("Saved on quit", File.ReadAllText(list));
+            Assert.Equal(settings, File.ReadAllText(cfg));
         }
 
         [Fact]
