@@ -133,7 +133,7 @@ namespace ToDo
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			bool lFRestore = false;
-			bool lFHove = false;
+			bool lFHover = false;
 			base.OnMouseMove (e);
 			
 			foreach(ToolBarButton b in Buttons)
@@ -147,7 +147,7 @@ namespace ToDo
 						if (ButtonHover != null) ButtonHover(this,new ButtonEventArgs(b));
 					}
 					b.Hover = true;
-					lFHove = true;
+					lFHover = true;
 				}
 				else
 				{
@@ -164,7 +164,7 @@ namespace ToDo
 				Invalidate();
 				// ButtonLeave fires only when the pointer is over no button. Moving straight from
 				// one button to another raises ButtonHover without ButtonLeave.
-				if (lFHove)
+				if (lFHover)
 				{
 					this.Cursor = Cursors.Hand;
 				}

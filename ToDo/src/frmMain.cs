@@ -57,7 +57,7 @@ namespace ToDo
         private MenuItem mnuViewImminent;
         private MenuItem mnuPlugins;
         private MenuItem mnuEdit;
-        private MenuItem mnuMxxx;
+        private MenuItem mnuSepPrint;
         private MainMenu pMenu;
         private MenuItem mnuView;
         private MenuItem menuItem32;
@@ -85,7 +85,7 @@ namespace ToDo
         private MenuItem mnuIncPri;
         private PrintPreviewDialog PrintPreview;
         private MenuItem mnuImp;
-        private MenuItem mnuABLeft;
+        private MenuItem mnuABRight;
         private Panel panBottom;
         private MenuItem mnuDelete;
         private MenuItem mnuPrintPreview;
@@ -124,7 +124,7 @@ namespace ToDo
         /// Native hotkey API. Registration and removal must use the same window handle and id.
         /// </summary>
         [DllImport("user32.dll")]
-        protected static extern bool RegisterHotKey(IntPtr hWnd, int id, int fsModifiers, int vlc);
+        protected static extern bool RegisterHotKey(IntPtr hWnd, int id, int fsModifiers, int vk);
         [DllImport("user32.dll")]
         protected static extern bool UnregisterHotKey(IntPtr hWnd, int id);
 
@@ -723,11 +723,11 @@ namespace ToDo
         {
             // Depth-first search that returns the first match, or null. Every node's Tag must be
             // an IToDoItem.
-            foreach (TreeNode dr in parNodes)
+            foreach (TreeNode n in parNodes)
             {
-                IToDoItem todo = (IToDoItem)dr.Tag;
+                IToDoItem todo = (IToDoItem)n.Tag;
                 if (todo.Guid == parGuid) return todo;
-                todo = this.pFindItem(parGuid, dr.Nodes);
+                todo = this.pFindItem(parGuid, n.Nodes);
                 if (todo != null) return todo;
             }
             return null;
@@ -1225,7 +1225,7 @@ namespace ToDo
             this.mnuPrintPreview = new MenuItem();
             this.mnuDelete = new MenuItem();
             this.panBottom = new Panel();
-            this.mnuABLeft = new MenuItem();
+            this.mnuABRight = new MenuItem();
             this.mnuImp = new MenuItem();
             this.PrintPreview = new PrintPreviewDialog();
             this.mnuIncPri = new MenuItem();
@@ -1253,7 +1253,7 @@ namespace ToDo
             this.menuItem32 = new MenuItem();
             this.mnuView = new MenuItem();
             this.pMenu = new MainMenu();
-            this.mnuMxxx = new MenuItem();
+            this.mnuSepPrint = new MenuItem();
             this.mnuEdit = new MenuItem();
             this.mnuPlugins = new MenuItem();
             this.mnuViewImminent = new MenuItem();
@@ -1410,7 +1410,7 @@ namespace ToDo
             // menuItem2
             // 
             this.menuItem2.Index = 6;
-            this.menuItem2.MenuItems.AddRange(new MenuItem[] { this.mnuABLeft, this.menuItem8, this.mnuNoAB });
+            this.menuItem2.MenuItems.AddRange(new MenuItem[] { this.mnuABRight, this.menuItem8, this.mnuNoAB });
             this.menuItem2.Text = "Docked Toolbar";
             this.menuItem2.Visible = false;
             // 
@@ -1464,11 +1464,11 @@ namespace ToDo
             this.panBottom.Size = new System.Drawing.Size(344, 32);
             this.panBottom.TabIndex = 10;
             // 
-            // mnuABLeft
+            // mnuABRight
             // 
-            this.mnuABLeft.Index = 0;
-            this.mnuABLeft.Text = "Right";
-            this.mnuABLeft.Click += new System.EventHandler(this.MnuABLeftClick);
+            this.mnuABRight.Index = 0;
+            this.mnuABRight.Text = "Right";
+            this.mnuABRight.Click += new System.EventHandler(this.MnuABRightClick);
             // 
             // mnuImp
             // 
@@ -1721,10 +1721,10 @@ namespace ToDo
                                                              this.mnuView,
                                                              this.mnuHelp});
             // 
-            // mnuMxxx
+            // mnuSepPrint
             // 
-            this.mnuMxxx.Index = 8;
-            this.mnuMxxx.Text = "-";
+            this.mnuSepPrint.Index = 8;
+            this.mnuSepPrint.Text = "-";
             // 
             // mnuEdit
             // 
@@ -1854,7 +1854,7 @@ namespace ToDo
                                                                this.mnuImp,
                                                                this.mnuExp,
                                                                this.mnuPlugins,
-                                                               this.mnuMxxx,
+                                                               this.mnuSepPrint,
                                                                this.mnuPagSetup,
                                                                this.mnuPrint,
                                                                this.mnuPrintPreview,
@@ -2616,7 +2616,7 @@ namespace ToDo
 
         private void FrmMainClosing(object sender, CancelEventArgs e)
         {
-            bool btln = true;
+            bool swiWriteCfg = true;
             DataRow row;
             // Makes sure config row 0 exists before settings are written into it.
             if (this.pDsCfg.Tables["data"].Rows.Count > 0)
@@ -2663,9 +2663,9 @@ namespace ToDo
             // In a safe start the user decides whether these settings replace the saved ones.
             if (this.SafeStart)
                 if (MessageBox.Show("Do you want to save your new ToDo settings?", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.No)
-                    btln = false;
+                    swiWriteCfg = false;
 
-            if (btln) this.pDsCfg.WriteXml(this.pCfgFile);
+            if (swiWriteCfg) this.pDsCfg.WriteXml(this.pCfgFile);
             // Autosave uses the normal save path, so an untitled list still brings up the file
             // dialog.
             if (this.SwiAuto.Checked)
@@ -2693,7 +2693,7 @@ namespace ToDo
             this.pUpdateClientArea();
         }
 
-        private void MnuABLeftClick(object sender, EventArgs e)
+        private void MnuABRightClick(object sender, EventArgs e)
         {
             AppBar.RegisterBar(this);
         }

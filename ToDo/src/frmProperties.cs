@@ -60,18 +60,18 @@ namespace ToDo {
             // a 20 px high one moves the next to 99.
             int lnYOffset = SwiDate.Bottom + 3;
             panCtls.SuspendLayout();
-            foreach (PluginBase lis in parPlugins) {
-                Control[] loCtr = lis.getAdditionalDetailControls();
-                if (loCtr != null && loCtr.Length > 0) {
-                    foreach (Control lmnCtr in loCtr) {
-                        lmnCtr.Location = new Point(this.SwiDate.Left, lnYOffset);
+            foreach (PluginBase lPlugin in parPlugins) {
+                Control[] lCtrs = lPlugin.getAdditionalDetailControls();
+                if (lCtrs != null && lCtrs.Length > 0) {
+                    foreach (Control lCtr in lCtrs) {
+                        lCtr.Location = new Point(this.SwiDate.Left, lnYOffset);
                         // False means the user has not confirmed this control's value. Only
                         // pulOk_Click sets it to true, so Cancel or closing the window leaves it
                         // false.
-                        lmnCtr.Tag = false;
-                        lnYOffset += lmnCtr.Size.Height + 3;
-                        panCtls.Controls.Add(lmnCtr);
-                        this.pControls.Add(lmnCtr);
+                        lCtr.Tag = false;
+                        lnYOffset += lCtr.Size.Height + 3;
+                        panCtls.Controls.Add(lCtr);
+                        this.pControls.Add(lCtr);
                     }
                 }
             }
