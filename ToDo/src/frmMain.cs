@@ -580,7 +580,7 @@ namespace ToDo
             {
                 // The id comes from the form type's hash so that pUnregisterHK can rebuild the
                 // same value without storing it.
-                RegisterHotKey(this.Handle, this.GetType().GetHashCode(), 8, 0x74); //win+F5
+                RegisterHotKey(this.Handle, this.GetType().GetHashCode(), 8, (int)Keys.F5); //win+F5
             }
             catch { }
         }
@@ -2767,7 +2767,7 @@ namespace ToDo
             // Root items have no parent, and the answer for them is null.
             if (tdi.Node.Parent != null)
             {
-                e.Tag = (ToDoItem)tdi.Node.Parent.Tag;
+                e.Tag = tdi.Node.Parent.Tag;
             }
             else
             {
@@ -2792,8 +2792,7 @@ namespace ToDo
         private void pComunicator_GettingItem(object sender, ToDo.Plugin.TagEventArgs e)
         {
             // Tag must hold a Guid on entry and holds the found item, or null, on return.
-            Guid tmpGuid = (Guid)e.Tag;
-            e.Tag = pFindItem(tmpGuid, this.treeToDo.Nodes);
+            e.Tag = pFindItem((Guid)e.Tag, this.treeToDo.Nodes);
         }
 
         private void pComunicator_AddingItem(object sender, ToDo.Plugin.TagEventArgs e)
