@@ -7,7 +7,7 @@ using static ToDo.Tests.Lists;
 
 namespace ToDo.Tests
 {
-    /// <summary>Jobs 6 to 9: add, edit, delete, move, priorities and the done mark.</summary>
+    /// <summary>Add, edit, delete, move, priorities and the done mark.</summary>
     public class ItemTests
     {
         /// <summary>Types parText into the running label edit and ends it, as Enter does.</summary>

@@ -9,7 +9,7 @@ using static ToDo.Tests.Lists;
 
 namespace ToDo.Tests
 {
-    /// <summary>Jobs 3 to 5: new, open and save a list; the load rules they rest on.</summary>
+    /// <summary>New, open and save a list; the load rules they rest on.</summary>
     public class ListTests
     {
         [Fact]

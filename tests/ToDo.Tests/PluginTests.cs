@@ -32,7 +32,7 @@ namespace ToDo.Tests
         }
     }
 
-    /// <summary>Jobs 16, 21 and 22: plugins in ToDo.exe, the plugin API, AutoBackup.</summary>
+    /// <summary>Plugins in ToDo.exe, the plugin API, AutoBackup.</summary>
     public class PluginTests : IClassFixture<PluginFolder>
     {
         /// <summary>A main window started with the user's settings in parDir, where parEnabled plugins are switched on.</summary>

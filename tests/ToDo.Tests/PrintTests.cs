@@ -10,7 +10,7 @@ using static ToDo.Tests.Lists;
 
 namespace ToDo.Tests
 {
-    /// <summary>Job 15: Page Setup, Print preview and Print to the CUPS PDF printer (stubs/printer/setup.sh).</summary>
+    /// <summary>Page Setup, Print preview and Print to the CUPS PDF printer (stubs/printer/setup.sh).</summary>
     public class PrintTests
     {
         private static frmMain OpenLong(int parRows)

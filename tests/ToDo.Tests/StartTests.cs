@@ -9,7 +9,7 @@ using Xunit;
 
 namespace ToDo.Tests
 {
-    /// <summary>Job 1 (start) and job 2 (settings kept between runs).</summary>
+    /// <summary>The start and the settings kept between runs.</summary>
     public class StartTests
     {
         /// <summary>A main window as the program builds it, with its settings file in parDir instead of the user's folder.</summary>

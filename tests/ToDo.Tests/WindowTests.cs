@@ -8,7 +8,7 @@ using static ToDo.Tests.Lists;
 
 namespace ToDo.Tests
 {
-    /// <summary>Jobs 10 to 13 and 17 to 20: the details window, search, stuff to do, view options, about, tray, toolbar and quit.</summary>
+    /// <summary>The details window, search, stuff to do, view options, about, tray, toolbar and quit.</summary>
     public class WindowTests
     {
         /// <summary>Picks parSize in the size list of the real View > Font... dialog, as a click does, then parButton; says whether the tree's fonts could still be drawn meanwhile.</summary>
